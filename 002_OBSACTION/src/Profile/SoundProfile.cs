@@ -1,0 +1,10 @@
+namespace OBS_ACTION.Profile
+{
+    internal class SoundProfile
+    {
+        public SoundProfile(bool useTempo, bool useAntiAliasing) 
+        {
+
+        }
+    }
+}
