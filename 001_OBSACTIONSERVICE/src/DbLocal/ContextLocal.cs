@@ -40,5 +40,13 @@ public class ContextLocal
     {
        GiftAvalibles.AddOrUpdate(key: gift.Id, gift, (key, existingValue) => gift);
     }
+
+    /// <summary>
+    /// Replaces the cached actions with the given list.
+    /// </summary>
+    public void UpdateActionConfig(List<ActionConfig> listActions)
+    {
+        ActionConfigs = new ConcurrentDictionary<string, ActionConfig>(listActions.ToDictionary(a => a.Id, a => a));
+    }
     
 }

@@ -8,9 +8,7 @@ public interface IUserAppService
     Task Create(UserApp userApp);
     Task Update(UserApp entity);
     Task<UserApp> GetByname(string name);
-    /// <summary>
-    /// Fire-and-forget; the call returns before the key is saved.
-    /// </summary>
-    void UpdateKey(string id, string key);
+    Task<bool> Login(string userName, string pass);
+    Task UpdateKey(string id, string key);
 
 }

@@ -59,6 +59,6 @@ public class ActionConfigService : IActionConfigService
 
     public async Task Update(string id, ActionConfig entity)
     {
-        await _actionConfig.Update(id, entity);
+        await _actionConfig.Update(entity);
     }
 }

@@ -50,6 +50,6 @@ public class GiftAvalibleService : IGiftAvalibleService
 
     public void Update(string id, GiftAvalible entity)
     {
-        _giftAvalibleRepository.Update(id, entity);
+        _giftAvalibleRepository.Update(entity);
     }
 }

@@ -36,14 +36,15 @@ public class UserAppService : IUserAppService
 
     public async Task Update(UserApp entity)
     {
-        await _userApp.Update(entity.Id, entity);
+        await _userApp.Update(entity);
     }
 
-    /// <summary>
-    /// Async void: callers cannot await the save, and an exception from it is not returned to the
-    /// caller.
-    /// </summary>
-    public async void UpdateKey(string id, string key)
+    public async Task<bool> Login(string userName, string pass)
+    {
+        return await _userApp.Login(userName, pass);
+    }
+
+    public async Task UpdateKey(string id, string key)
     {
         await _userApp.SaveKey(id, key);
     }

@@ -38,6 +38,11 @@ namespace OBS_ACTION.INFRASTRUCTURE.Repository
             return new List<GiftAvalible>();
         }
 
+        public async Task<bool> CheckGiftByIdGift(int idGift)
+        {
+            return (await GetAll()).Any(e => e.GiftId == idGift);
+        }
+
         public Task<GiftAvalible> GetById(string id)
         {
             throw new NotSupportedException("This method is not supported.");

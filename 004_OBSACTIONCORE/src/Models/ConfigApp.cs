@@ -1,0 +1,5 @@
+namespace OBS_ACTION.CORE.Models;
+
+public class ConfigApp
+{
+}
