@@ -3,7 +3,7 @@ using OBS_ACTION.Request;
 using OBS_ACTION.Service;
 using OBS_ACTION.SERVICE.DbLocal;
 using OBS_ACTION.SERVICE.IService;
-using OBS_ACTION.Request.Tiknify_Event;
+using static OBS_ACTION.Request.Tiknify_Event;
 using OBS_ACTION.UI.PageNofication;
 using System.Net.WebSockets;
 using System.Text;

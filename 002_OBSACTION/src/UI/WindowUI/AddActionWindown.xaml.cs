@@ -15,7 +15,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using static OBS_ACTION.UI.WindowUI.LoginWindown;
-using static OBS_ACTION.UI.WindowUI.UpdateWindown;
+using static OBS_ACTION.UI.WindowUI.UpdateActionWindow;
 
 namespace OBS_ACTION.UI.WindowUI
 {

@@ -116,7 +116,7 @@ public partial class UpdateActionWindow : Window
        
         try
         {
-            await _actionConfigService.Update(configUpdate);
+            await _actionConfigService.Update(configUpdate.Id, configUpdate);
             // A separate try so a reload failure after a successful update shows a different
             // message from a failed update.
             try
