@@ -23,7 +23,7 @@ namespace OBS_ACTION.UI.PageUI
         {
             InitializeComponent();
             GetLogoImg();
-            // Coin, Like, GiftEvents and ChatEvents all bind to this shared instance.
+            // TotalGift, Like, GiftEvents and ChatEvents all bind to this shared instance.
             DataContext = Tiknify_Event.Instance;
         }
         public void GetLogoImg()
