@@ -17,19 +17,19 @@ namespace OBS_ACTION.Tests;
 public sealed class ApiServerFixture : IDisposable
 {
     private readonly Process _server;
+    private readonly string _dataFile = Path.GetTempFileName();
     public ServiceProvider Services { get; }
 
     public ApiServerFixture()
     {
-        var dataFile = Path.GetTempFileName();
-        File.WriteAllText(dataFile, """{ "users": [ { "id": "user-1", "userName": "streamer", "isActive": true } ] }""");
+        File.WriteAllText(_dataFile, """{ "users": [ { "id": "user-1", "userName": "streamer", "isActive": true } ] }""");
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         var url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
         listener.Stop();
         _server = Process.Start(new ProcessStartInfo("dotnet")
         {
-            ArgumentList = { Path.Combine(AppContext.BaseDirectory, "ApiServer.dll"), "--urls", url, "--data", dataFile },
+            ArgumentList = { Path.Combine(AppContext.BaseDirectory, "ApiServer.dll"), "--urls", url, "--data", _dataFile },
             RedirectStandardOutput = true
         })!;
         _server.BeginOutputReadLine();
@@ -66,6 +66,8 @@ public sealed class ApiServerFixture : IDisposable
     {
         Services.Dispose();
         _server.Kill();
+        _server.WaitForExit();
+        File.Delete(_dataFile);
     }
 }
 
