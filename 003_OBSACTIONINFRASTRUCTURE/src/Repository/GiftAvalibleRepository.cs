@@ -9,7 +9,8 @@ using System.Threading.Tasks;
 namespace OBS_ACTION.INFRASTRUCTURE.Repository
 {
     /// <summary>
-    /// Gift list stored under the service's "/Gift/" path; only Add and GetAll are supported.
+    /// Gift list stored under the service's "/Gift/" path; only Add, GetAll and CheckGiftByIdGift are
+    /// supported.
     /// </summary>
     public class GiftAvalibleRepository : BaseApiContext, IGiftAvalibleRepository
     {
