@@ -19,10 +19,7 @@ public class ContextLocal
     public void ReloadData(List<ActionConfig> listActions,
         List<GiftAvalible> listGifts, UserApp userApp)
     {
-        var temporyActionsDictionary = new ConcurrentDictionary<string, ActionConfig>(
-            listActions.ToDictionary(a => a.Id, a => a)
-        );
-        ActionConfigs = temporyActionsDictionary;
+        UpdateActionConfig(listActions);
 
         var tempGiftDictionary = new ConcurrentDictionary<string, GiftAvalible>(
             listGifts.ToDictionary(g => g.Id, g => g)
