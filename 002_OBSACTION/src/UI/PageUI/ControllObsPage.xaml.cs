@@ -12,8 +12,8 @@ namespace OBS_ACTION.UI.PageUI
         private ObsService _obsService;
         private readonly LogApp _logApp;
         /// <summary>
-        /// The selection handlers and UpdateSourceListInStackPanel do nothing while this flag is
-        /// true. It is true only until the constructor finishes.
+        /// The selection handlers do nothing while this flag is true, so the first fill's setting of
+        /// SelectedItem switches nothing. It is true only until the constructor finishes.
         /// </summary>
         private bool isPageLoaded = true;
         public ControllObsPage(ObsService obsService,LogApp logApp)
@@ -40,9 +40,8 @@ namespace OBS_ACTION.UI.PageUI
 
         public async void UpdateSourceListInStackPanel()
         {
-            // This is an async void method, so callers never wait for it. Every call that passes
-            // this guard rebuilds the panel and both combo boxes again.
-            if (isPageLoaded) return;
+            // This is an async void method, so callers never wait for it. Every call rebuilds the
+            // panel and both combo boxes again.
 
             // This waits at most about three seconds, in 1000 ms steps, for the connection. It
             // awaits, so the UI thread is not blocked.
