@@ -31,9 +31,9 @@ namespace OBS_ACTION.Service
         {
             if (IsValidHotKey(e.KeyCode))
             {
-                // The key is matched by its Keys name, such as "F5" or "NumPad3", so stored
-                // hotkeys must use these names.
-                RunActionByHotKey(e.KeyCode.ToString());
+                // The key is matched by its WPF Key name, such as "F5" or "Next", as the action
+                // windows store it.
+                RunActionByHotKey(System.Windows.Input.KeyInterop.KeyFromVirtualKey((int)e.KeyCode).ToString());
             }
         }
         /// <summary>
