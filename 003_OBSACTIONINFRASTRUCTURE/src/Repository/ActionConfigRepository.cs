@@ -40,7 +40,7 @@ namespace OBS_ACTION.INFRASTRUCTURE.Repository
         {
             // Returns an empty list on failure or no data, never null, so callers cannot tell an
             // error from having no actions.
-            var response = await GetAsync<List<ActionConfig>>(_baseUrl + "GetListActionByName?name=" + userName);
+            var response = await GetAsync<List<ActionConfig>>(_baseUrl + "GetListActionByName?name=" + Uri.EscapeDataString(userName));
             if (response.IsSuccess && response.Data != null)
                 return response.Data;
             return new List<ActionConfig>();
@@ -61,12 +61,18 @@ namespace OBS_ACTION.INFRASTRUCTURE.Repository
         }
 
         /// <summary>
-        /// Async void: the caller cannot await this call or see its result or errors.
+        /// Async void: the caller cannot await this call or see its result, and a request that
+        /// throws is caught here, so it cannot take the process down.
         /// </summary>
         public async void Remove(string id)
         {
-            var response = await DeleteAsync(_baseUrl + "DeleteAction?id=" + id);
-
+            try
+            {
+                var response = await DeleteAsync(_baseUrl + "DeleteAction?id=" + id);
+            }
+            catch (Exception)
+            {
+            }
         }
 
         public async Task<bool> Update(ActionConfig entity)

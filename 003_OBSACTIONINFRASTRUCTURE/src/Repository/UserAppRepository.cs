@@ -64,8 +64,8 @@ namespace OBS_ACTION.INFRASTRUCTURE.Repository
 
         public async Task<UserApp> GetUserByName(string name)
         {
-            // The name goes into the query without escaping.
-            var response = await GetAsync<UserApp>(_baseUrl + "GetUserByName?name=" + name);
+            // The name is escaped, so a space, "&", "+" or "#" in it stays part of the name.
+            var response = await GetAsync<UserApp>(_baseUrl + "GetUserByName?name=" + Uri.EscapeDataString(name));
             if (response.IsSuccess && response.Data != null)
                 return response.Data;
             return new();
