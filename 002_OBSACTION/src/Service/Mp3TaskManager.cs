@@ -17,25 +17,33 @@ namespace OBS_ACTION.Service
         {
             // Configs with Status false are dropped without being queued.
             if (!task.Status) return;
-            taskQueue.Enqueue(task);
-            // A worker is started only when none is running. The worker clears the flag once it
-            // finds the queue empty.
-            if (!isProcessing)
+            // A worker is started only when none is running. The worker clears the flag under the
+            // same lock once it finds the queue empty.
+            lock (taskQueue)
             {
-                isProcessing = true;
-                Task.Run(() => ProcessQueue());
+                taskQueue.Enqueue(task);
+                if (!isProcessing)
+                {
+                    isProcessing = true;
+                    Task.Run(() => ProcessQueue());
+                }
             }
         }
         private async Task ProcessQueue()
         {
-            while(taskQueue.Count > 0) 
+            while(true) 
             {
-                if(taskQueue.TryDequeue(out var task))
+                ActionConfig task;
+                lock (taskQueue)
                 {
-                    await PlayMp3(task);
+                    if (!taskQueue.TryDequeue(out task))
+                    {
+                        isProcessing = false;
+                        break;
+                    }
                 }
+                await PlayMp3(task);
             }
-            isProcessing = false;
         }
         /// <summary>
         /// DelayTime and PlayTime are in seconds, so 1.75 becomes 1750 ms. With a PlayTime of zero,

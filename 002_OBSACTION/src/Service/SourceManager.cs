@@ -66,19 +66,22 @@ namespace OBS_ACTION.Service
         }
         private void AddToNormalQueue(SourceTask newTask)
         {
-            if (!sourceQueues.ContainsKey(newTask.Action.SoureName))
+            lock (sourceQueues)
             {
-                sourceQueues[newTask.Action.SoureName] = new Queue<SourceTask>();
-            }
+                if (!sourceQueues.ContainsKey(newTask.Action.SoureName))
+                {
+                    sourceQueues[newTask.Action.SoureName] = new Queue<SourceTask>();
+                }
 
-            sourceQueues[newTask.Action.SoureName].Enqueue(newTask);
+                sourceQueues[newTask.Action.SoureName].Enqueue(newTask);
 
-            // A worker is started only when none is running for this source. The worker sets the
-            // flag back to false when its queue empties.
-            if (!sourceStates.ContainsKey(newTask.Action.SoureName) || !sourceStates[newTask.Action.SoureName])
-            {
-                sourceStates[newTask.Action.SoureName] = true;
-                Task.Run(() => ProcessSourceQueue(newTask.Action, sourceQueues, sourceStates));
+                // A worker is started only when none is running for this source. The worker sets
+                // the flag back to false under the same lock when it finds its queue empty.
+                if (!sourceStates.ContainsKey(newTask.Action.SoureName) || !sourceStates[newTask.Action.SoureName])
+                {
+                    sourceStates[newTask.Action.SoureName] = true;
+                    Task.Run(() => ProcessSourceQueue(newTask.Action, sourceQueues, sourceStates));
+                }
             }
         }
         private void AddToSpecialQueue(SourceTask newTask)
@@ -97,9 +100,18 @@ namespace OBS_ACTION.Service
         }
         private async Task ProcessSourceQueue(ActionConfig action, ConcurrentDictionary<string, Queue<SourceTask>> queueDict, ConcurrentDictionary<string, bool> stateDict)
         {
-            while (queueDict[action.SoureName].Count > 0)
+            while (true)
             {
-                var task = queueDict[action.SoureName].Dequeue();
+                SourceTask task;
+                lock (queueDict)
+                {
+                    if (queueDict[action.SoureName].Count == 0)
+                    {
+                        stateDict[action.SoureName] = false;
+                        break;
+                    }
+                    task = queueDict[action.SoureName].Dequeue();
+                }
                 // Each repeat waits DelayTime, starts the sound without waiting, then shows the
                 // source for PlayTime. RepeatCount 3, DelayTime 1 and PlayTime 2 take about 9.3 s,
                 // counting the 100 ms pause per run.
@@ -116,11 +128,18 @@ namespace OBS_ACTION.Service
                         // under 1 stop the clip at once.
                         playMp3ForSoure.Play(task.Action.PathMedia, task.Action.Volume, (int)Math.Floor(task.Action.PlayTime));
                     }
-                    await _obsService.OpenSoureCountDonw(task.Action.SoureName, task.Action.PlayTime);
+                    // A call that throws, e.g. on a source that is not an input or a dropped
+                    // connection, counts as a failed run, so the worker goes on.
+                    try
+                    {
+                        await _obsService.OpenSoureCountDonw(task.Action.SoureName, task.Action.PlayTime);
+                    }
+                    catch (Exception)
+                    {
+                    }
                     task.PlayedCount++;
                 }
             }
-            stateDict[action.SoureName] = false;
         }
         private async Task ProcessGlobalSpecialQueue()
         {
@@ -152,7 +171,15 @@ namespace OBS_ACTION.Service
                         var playMp3ForSoure = new PlayMp3ForSoure();
                         playMp3ForSoure.Play(task.Action.PathMedia, task.Action.Volume, (int)Math.Floor(task.Action.PlayTime));
                     }
-                    await _obsService.OpenSoureCountDonw(task.Action.SoureName, task.Action.PlayTime);
+                    // A call that throws, e.g. on a source that is not an input or a dropped
+                    // connection, counts as a failed run, so the worker goes on.
+                    try
+                    {
+                        await _obsService.OpenSoureCountDonw(task.Action.SoureName, task.Action.PlayTime);
+                    }
+                    catch (Exception)
+                    {
+                    }
                     task.PlayedCount++;
                 }
             }
