@@ -20,6 +20,11 @@ public class WebSocketService
     private readonly IGiftAvalibleService _giftAvalibleService;
     public LogApp _logApp { get; private set; }
     private bool _isConnected = false;
+    /// <summary>
+    /// Set by StopConnection, so the receive loop ends instead of reconnecting; StartConnection
+    /// clears it.
+    /// </summary>
+    private bool _isStopped = false;
     private readonly bool _updateGift;
     private byte[] buffer = new byte[20480];
     private const int ReconnectDelay = 5000;
@@ -49,7 +54,7 @@ public class WebSocketService
     }
     public async Task StartConnection()
     {
-
+        _isStopped = false;
 
         while (true)
         {
@@ -62,6 +67,7 @@ public class WebSocketService
                 {
                     _logApp.AddLog(LogApp.LogType.Action, "Attempting to connect to WebSocket server...");
                     _serverUri = new Uri(url);
+                    _webSocket?.Dispose();
                     _webSocket = new ClientWebSocket();
                     await _webSocket.ConnectAsync(_serverUri, CancellationToken.None);
                     _isConnected = true;
@@ -87,14 +93,21 @@ public class WebSocketService
             try
             {
                 Array.Clear(buffer, 0, buffer.Length);
-                // A message longer than the 20480-byte buffer arrives in several receives; each
-                // chunk is decoded and parsed on its own, so an oversized payload fails to parse
-                // as JSON.
-                var result = await _webSocket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+                // A message may arrive in several receives; they are gathered until its end, and
+                // the buffer doubles when a message outgrows it.
+                WebSocketReceiveResult result;
+                var count = 0;
+                do
+                {
+                    if (count == buffer.Length)
+                        Array.Resize(ref buffer, buffer.Length * 2);
+                    result = await _webSocket.ReceiveAsync(new ArraySegment<byte>(buffer, count, buffer.Length - count), CancellationToken.None);
+                    count += result.Count;
+                } while (!result.EndOfMessage);
                 if (result.MessageType == WebSocketMessageType.Text)
                 {
 
-                    var message = Encoding.UTF8.GetString(buffer, 0, result.Count);
+                    var message = Encoding.UTF8.GetString(buffer, 0, count);
 
                     // Empty text frames are skipped instead of being parsed.
                     if (message != "")
@@ -104,6 +117,9 @@ public class WebSocketService
                 }
                 else if (result.MessageType == WebSocketMessageType.Close)
                 {
+                    // The close that StopConnection asked for ends the loop.
+                    if (_isStopped)
+                        break;
                     _logApp.AddLog(LogApp.LogType.Error, "Server closed the connection.");
                     await _webSocket.CloseAsync(WebSocketCloseStatus.NormalClosure, "Closing", CancellationToken.None);
                     _isConnected = false;
@@ -118,9 +134,11 @@ public class WebSocketService
 
                 _isConnected = false;
 
-                // Reconnecting happens inside this catch, so control returns here only after the
-                // new connection ends; the error is logged after that and the loop then stops.
-                await StartConnection();
+                // Reconnecting happens inside this catch, unless StopConnection was called, so
+                // control returns here only after the new connection ends; the error is logged
+                // after that and the loop then stops.
+                if (!_isStopped)
+                    await StartConnection();
 
                 _logApp.AddLog(LogApp.LogType.Error, "receiving message error: " + ex.Message);
 
@@ -275,6 +293,7 @@ public class WebSocketService
 
             try
             {
+                _isStopped = true;
                 await _webSocket.CloseAsync(WebSocketCloseStatus.NormalClosure, "Closing", CancellationToken.None);
                 _isConnected = false;
 
