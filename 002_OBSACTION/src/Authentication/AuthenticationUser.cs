@@ -85,7 +85,7 @@ namespace OBS_ACTION.Authentication
             }
 
             var gift = await _giftAvalibleService.GetAll();
-            if (gift.Count > 1 || (config != null && config.Count > 1))
+            if (gift.Count > 0 || (config != null && config.Count > 0))
             {
                 _contextLocal.ReloadData(config, gift, userApp);
             }

@@ -68,12 +68,10 @@ namespace OBS_ACTION.UI.WindowUI
             SourceStackPanel.IsEnabled = true;
             if (data)
             {
-                // Credentials are written only on a successful login with Remember Me checked. A
-                // failed login never overwrites what is stored.
-                if (checker)
-                {
-                    SaveUserInfo(info);
-                }
+                // Credentials are written only on a successful login with Remember Me checked; with
+                // it unchecked, the stored ones are cleared. A failed login never overwrites what
+                // is stored.
+                SaveUserInfo(checker ? info : new UserInfo());
                 var mainWindow = _serviceProvider.GetRequiredService<IndexWindow>();
                 mainWindow.Show();
                 this.Close();
