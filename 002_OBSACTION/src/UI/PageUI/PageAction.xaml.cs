@@ -181,12 +181,13 @@ public partial class PageAction : Page
         try
         {
             // The in-memory Status changes only after the service reports success. On failure, the
-            // toggle stays flipped but the stored value does not change.
+            // list is rebuilt, so the toggle shows the stored value again.
             var isSuccess = await _actionService.ChangeStatus(id, isActive);
             if (!isSuccess)
             {
                 var nofication = new NoficationWindow("Không Thể Thay Đổi Status Action Này!!!");
                 nofication.Show();
+                LoadData();
                 return;
             }
             var data = _context.ActionConfigs.Values.FirstOrDefault(e => e.Id == id);
@@ -197,6 +198,7 @@ public partial class PageAction : Page
         {
             var nofication = new NoficationWindow("Có Lỗi Xảy Ra Khi Thay Đổi Status Action!!!");
             nofication.Show();
+            LoadData();
         }
     }
     private void DeleteAction(ActionConfig item)

@@ -261,8 +261,9 @@ namespace OBS_ACTION.UI.WindowUI
         {
             var textBox = sender as TextBox;
             // The whole prospective text is validated, not just the typed character. This allows
-            // at most one decimal digit: "2.5" passes and "2.55" is rejected.
-            string newText = textBox.Text.Insert(textBox.SelectionStart, e.Text);
+            // at most one decimal digit: "2.5" passes and "2.55" is rejected. Typed text replaces
+            // the selection.
+            string newText = textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text);
 
             // Regex cho phép số thập phân hợp lệ
             Regex regex = new Regex(@"^\d+(\.\d{0,1})?$");

@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using AutoMapper;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
 using OBS_ACTION.CORE.Models;
@@ -17,8 +18,8 @@ namespace OBS_ACTION.UI.WindowUI;
 public partial class UpdateActionWindow : Window
 {
     /// <summary>
-    /// Window DataContext; Config is the same ActionConfig instance passed in, so bindings edit it
-    /// in place until Save builds a separate copy.
+    /// Window DataContext; Config is a copy of the ActionConfig passed in, so bindings never edit
+    /// the cached action, and closing without saving leaves it as it was.
     /// </summary>
     private readonly CompositeViewModelUpate _viewModel;
     private readonly ContextLocal _contextLocal;
@@ -41,7 +42,7 @@ public partial class UpdateActionWindow : Window
         _pageAction = _serviceProvider.GetRequiredService<PageAction>();
         _viewModel = new CompositeViewModelUpate
         {
-            Config = action,
+            Config = _serviceProvider.GetRequiredService<IMapper>().Map<ActionConfig>(action),
             GiftAvalibles = _contextLocal.GiftAvalibles.Values.OrderBy(e => e.Coin).ToList()
         };
 
@@ -283,9 +284,9 @@ public partial class UpdateActionWindow : Window
     private void PlayMedia_PreviewTextInput(object sender, TextCompositionEventArgs e)
     {
         var textBox = sender as TextBox;
-        // Tests the text as it would be after the insert, so "12.3" is accepted and "12.34" is
-        // rejected.
-        string newText = textBox.Text.Insert(textBox.SelectionStart, e.Text);
+        // Tests the text as it would be after the insert, which replaces the selection, so "12.3"
+        // is accepted and "12.34" is rejected.
+        string newText = textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text);
         var regex = new Regex(@"^\d+(\.\d{0,1})?$"); // Chỉ cho phép số + tối đa 1 chữ số sau dấu .
         e.Handled = !regex.IsMatch(newText);
     }
