@@ -228,15 +228,23 @@ namespace OBS_ACTION.Service
                 return false;
             if (CloseSoure(scene))
             {
-                var setting = _oBSWebsocket.GetInputSettings(scene);
-                setting.Settings["playback_position"] = 0;
-                setting.Settings["looping"] = true;
-                setting.Settings["is_local_file"] = true;
-                setting.Settings["close_file_when_inactive"] = true;
-                setting.Settings["restart_on_activate"] = true;
-                // Overlay false replaces the whole settings object. Writing back the fetched
-                // settings keeps the other keys.
-                _oBSWebsocket.SetInputSettings(scene, setting.Settings, false);
+                // A source that is not an input, or a connection that drops here, gives false.
+                try
+                {
+                    var setting = _oBSWebsocket.GetInputSettings(scene);
+                    setting.Settings["playback_position"] = 0;
+                    setting.Settings["looping"] = true;
+                    setting.Settings["is_local_file"] = true;
+                    setting.Settings["close_file_when_inactive"] = true;
+                    setting.Settings["restart_on_activate"] = true;
+                    // Overlay false replaces the whole settings object. Writing back the fetched
+                    // settings keeps the other keys.
+                    _oBSWebsocket.SetInputSettings(scene, setting.Settings, false);
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
                 // Short pause between writing the settings and showing the item.
                 await Task.Delay(100);
                 var open = OpenSoure(scene);

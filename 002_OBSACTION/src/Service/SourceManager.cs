@@ -128,15 +128,7 @@ namespace OBS_ACTION.Service
                         // under 1 stop the clip at once.
                         playMp3ForSoure.Play(task.Action.PathMedia, task.Action.Volume, (int)Math.Floor(task.Action.PlayTime));
                     }
-                    // A call that throws, e.g. on a source that is not an input or a dropped
-                    // connection, counts as a failed run, so the worker goes on.
-                    try
-                    {
-                        await _obsService.OpenSoureCountDonw(task.Action.SoureName, task.Action.PlayTime);
-                    }
-                    catch (Exception)
-                    {
-                    }
+                    await _obsService.OpenSoureCountDonw(task.Action.SoureName, task.Action.PlayTime);
                     task.PlayedCount++;
                 }
             }
@@ -171,15 +163,7 @@ namespace OBS_ACTION.Service
                         var playMp3ForSoure = new PlayMp3ForSoure();
                         playMp3ForSoure.Play(task.Action.PathMedia, task.Action.Volume, (int)Math.Floor(task.Action.PlayTime));
                     }
-                    // A call that throws, e.g. on a source that is not an input or a dropped
-                    // connection, counts as a failed run, so the worker goes on.
-                    try
-                    {
-                        await _obsService.OpenSoureCountDonw(task.Action.SoureName, task.Action.PlayTime);
-                    }
-                    catch (Exception)
-                    {
-                    }
+                    await _obsService.OpenSoureCountDonw(task.Action.SoureName, task.Action.PlayTime);
                     task.PlayedCount++;
                 }
             }
