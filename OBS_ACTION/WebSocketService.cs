@@ -45,11 +45,11 @@ public class WebSocketService
 
         var updateGift = _configuration["UpdateGift:Update"] ?? "false";
 
-        // An unparsable value leaves _result false, so gift storing stays off unless the setting
+        // An unparsable value leaves result false, so gift storing stays off unless the setting
         // reads as a valid true.
-        bool.TryParse(updateGift, out var _result);
+        bool.TryParse(updateGift, out var result);
 
-        _updateGift = _result ? true : false;
+        _updateGift = result;
 
     }
     public async Task StartConnection()
@@ -262,9 +262,9 @@ public class WebSocketService
         // it.
         if (_updateGift)
         {
-            var itemExit = _contextLocal.GiftAvalibles.Values.Where(e => e.GiftId == giftEvent.IdGift).FirstOrDefault();
+            var existingGift = _contextLocal.GiftAvalibles.Values.Where(e => e.GiftId == giftEvent.IdGift).FirstOrDefault();
 
-            if (itemExit == null)
+            if (existingGift == null)
             {
                 var giftAvalible = new GiftAvalible
                 {

@@ -68,7 +68,7 @@ namespace OBS_ACTION.INFRASTRUCTURE.Repository
         {
             try
             {
-                var response = await DeleteAsync(_baseUrl + "DeleteAction?id=" + id);
+                await DeleteAsync(_baseUrl + "DeleteAction?id=" + id);
             }
             catch (Exception)
             {

@@ -23,8 +23,8 @@ namespace OBS_ACTION.INFRASTRUCTURE.Repository
         public async Task<bool> Login(string user, string pass)
         {
             // The anonymous object serializes as {"UserName":...,"Password":...}.
-            var _logininfo = new { UserName = user, Password = pass };
-            var response = await PostAsync<LoginReponse>(_baseUrl+"Login",_logininfo);
+            var loginInfo = new { UserName = user, Password = pass };
+            var response = await PostAsync<LoginReponse>(_baseUrl+"Login",loginInfo);
 
             // Only the HTTP status is checked; the reply's success flag is not read, so an empty
             // token can still be set.

@@ -8,12 +8,12 @@ namespace OBS_ACTION.Service
         private GetGiftAction _getGiftAction;
         private ContextLocal _context;
         private SourceManager _sourceManager;
-        private Mp3TaskManager _mdlTaskManager;
+        private Mp3TaskManager _mp3TaskManager;
         private LogApp _logApp;   
         public HandleGiftFormSocket(ContextLocal context,GetGiftAction getGiftAction, Mp3TaskManager mp3TaskManager,SourceManager sourceManager, LogApp logApp)
         {
             _context = context;
-            _mdlTaskManager = mp3TaskManager;
+            _mp3TaskManager = mp3TaskManager;
             _getGiftAction = getGiftAction;
             _sourceManager = sourceManager;
             _logApp = logApp;
@@ -39,12 +39,12 @@ namespace OBS_ACTION.Service
             if (action.ActionConfig.OnlyMp3)
             {
                 if(action.ActionConfig.Combo == 1) 
-                    _mdlTaskManager.EnqueueMp3Task(action.ActionConfig);
+                    _mp3TaskManager.EnqueueMp3Task(action.ActionConfig);
                 else
                 {
                     for(int i = giftEvent.Count; i > 0; i--)
                     {
-                        _mdlTaskManager.EnqueueMp3Task(action.ActionConfig);
+                        _mp3TaskManager.EnqueueMp3Task(action.ActionConfig);
                     }
                 }
             }

@@ -16,7 +16,7 @@ namespace OBS_ACTION.Service
     /// </summary>
     public class ObsService
     {
-        private readonly OBSWebsocket _oBSWebsocket;
+        private readonly OBSWebsocket _obsWebsocket;
         /// <summary>
         /// 4455 is the obs-websocket 5 default port on the local machine.
         /// </summary>
@@ -27,9 +27,9 @@ namespace OBS_ACTION.Service
         public ObsService(LogApp logApp)
         {
             _logApp = logApp;
-            _oBSWebsocket = new OBSWebsocket();
-            _oBSWebsocket.Connected += OnConnected;
-            _oBSWebsocket.Disconnected += OnDisconnected;
+            _obsWebsocket = new OBSWebsocket();
+            _obsWebsocket.Connected += OnConnected;
+            _obsWebsocket.Disconnected += OnDisconnected;
             // The connect loop is not awaited, so the constructor returns while connecting
             // continues in the background.
             TryConnect();
@@ -48,16 +48,16 @@ namespace OBS_ACTION.Service
             // ConnectAsync returns before the handshake finishes, hence the wait before checking.
             // Each pass takes 2 s, plus 3 s more if still unconnected, so attempts come about
             // every 5 s.
-            while (!_oBSWebsocket.IsConnected) 
+            while (!_obsWebsocket.IsConnected) 
             {
                 try
                 {
                     // Log writes go through the UI dispatcher because AddLog changes an
                     // ObservableCollection.
                     Application.Current.Dispatcher.Invoke(() => { _logApp.AddLog(LogApp.LogType.Action, "Attempting to connect to OBS ..."); });
-                    _oBSWebsocket.ConnectAsync(urlHost, pass);
+                    _obsWebsocket.ConnectAsync(urlHost, pass);
                     await Task.Delay(2000);
-                    if (!_oBSWebsocket.IsConnected)
+                    if (!_obsWebsocket.IsConnected)
                     {
                         await Task.Delay(3000);
                     }
@@ -80,14 +80,14 @@ namespace OBS_ACTION.Service
         /// </summary>
         public bool Connect(string host,string password)
         {
-            if(_oBSWebsocket.IsConnected)
+            if(_obsWebsocket.IsConnected)
             {
                 return true;
             }
             try
             {
-                _oBSWebsocket.ConnectAsync(host, password);
-                return _oBSWebsocket.IsConnected;
+                _obsWebsocket.ConnectAsync(host, password);
+                return _obsWebsocket.IsConnected;
             }
             catch(Exception) 
             {
@@ -96,20 +96,20 @@ namespace OBS_ACTION.Service
         }
         public void Disconnect()
         {
-            if(_oBSWebsocket.IsConnected)
+            if(_obsWebsocket.IsConnected)
             {
-                _oBSWebsocket.Disconnect();
+                _obsWebsocket.Disconnect();
             }
         }
         public bool IsConnected()
         {
-            return _oBSWebsocket.IsConnected;
+            return _obsWebsocket.IsConnected;
         }
         public bool ChangeScene(string scene)
         {
-            if(_oBSWebsocket.IsConnected)
+            if(_obsWebsocket.IsConnected)
             {
-                _oBSWebsocket.SetCurrentProgramScene(scene);
+                _obsWebsocket.SetCurrentProgramScene(scene);
                 return true;
             }
             return false;
@@ -119,13 +119,13 @@ namespace OBS_ACTION.Service
         /// </summary>
         public bool OpenCamera()
         {
-            if(_oBSWebsocket.IsConnected == true)
+            if(_obsWebsocket.IsConnected == true)
             {
-                var status = _oBSWebsocket.GetVirtualCamStatus();
+                var status = _obsWebsocket.GetVirtualCamStatus();
                 if(status.IsActive == false)
                 {
                     Application.Current.Dispatcher.Invoke(() => { _logApp.AddLog(LogApp.LogType.Event, "Will Open Camera !!! "); });
-                    _oBSWebsocket.StartVirtualCam();
+                    _obsWebsocket.StartVirtualCam();
                     return true;
                 }
             }
@@ -136,17 +136,17 @@ namespace OBS_ACTION.Service
         /// </summary>
         public List<string> GetListProfile()
         {
-            if(_oBSWebsocket.IsConnected == true)
+            if(_obsWebsocket.IsConnected == true)
             {
-                return _oBSWebsocket.GetSceneCollectionList();
+                return _obsWebsocket.GetSceneCollectionList();
             }
             return new List<string>();
         }
         public bool ChangeProfile(string nameProfile)
         {
-            if(_oBSWebsocket.IsConnected == true)
+            if(_obsWebsocket.IsConnected == true)
             {
-                _oBSWebsocket.SetCurrentSceneCollection(nameProfile);
+                _obsWebsocket.SetCurrentSceneCollection(nameProfile);
                 return true;
             }
             return false;
@@ -156,17 +156,17 @@ namespace OBS_ACTION.Service
         /// </summary>
         public string GetProfileCurren()
         {
-            if(_oBSWebsocket.IsConnected == true)
+            if(_obsWebsocket.IsConnected == true)
             {
-                return _oBSWebsocket.GetCurrentSceneCollection();
+                return _obsWebsocket.GetCurrentSceneCollection();
             }
             return "Error !!!";
         }
         public List<string> GetListScene()
         {
-            if(_oBSWebsocket.IsConnected == true)
+            if(_obsWebsocket.IsConnected == true)
             {
-                return _oBSWebsocket.ListScenes().Select(e => e.Name).ToList();
+                return _obsWebsocket.ListScenes().Select(e => e.Name).ToList();
             }
             return new List<string>();
         }
@@ -176,15 +176,15 @@ namespace OBS_ACTION.Service
         /// </summary>
         public bool OpenSoure(string soure)
         {
-            if (_oBSWebsocket.IsConnected == false)
+            if (_obsWebsocket.IsConnected == false)
                 return false;
             try
             {
-                string scene = _oBSWebsocket.GetCurrentProgramScene();
-                var get = _oBSWebsocket.GetSceneItemList(scene).Where(e => e.SourceName == soure).FirstOrDefault();
-                if (get == null)
+                string scene = _obsWebsocket.GetCurrentProgramScene();
+                var sceneItem = _obsWebsocket.GetSceneItemList(scene).Where(e => e.SourceName == soure).FirstOrDefault();
+                if (sceneItem == null)
                     return false;
-                _oBSWebsocket.SetSceneItemEnabled(scene, get.ItemId, true);
+                _obsWebsocket.SetSceneItemEnabled(scene, sceneItem.ItemId, true);
                 return true;
             }
             catch(Exception) 
@@ -194,15 +194,15 @@ namespace OBS_ACTION.Service
         }
         public bool CloseSoure(string soure)
         {
-            if (_oBSWebsocket.IsConnected == false)
+            if (_obsWebsocket.IsConnected == false)
                 return false;
             try
             {
-                string scene = _oBSWebsocket.GetCurrentProgramScene();
-                var get = _oBSWebsocket.GetSceneItemList(scene).Where(e => e.SourceName == soure).FirstOrDefault();
-                if (get == null)
+                string scene = _obsWebsocket.GetCurrentProgramScene();
+                var sceneItem = _obsWebsocket.GetSceneItemList(scene).Where(e => e.SourceName == soure).FirstOrDefault();
+                if (sceneItem == null)
                     return false;
-                _oBSWebsocket.SetSceneItemEnabled(scene, get.ItemId, false);
+                _obsWebsocket.SetSceneItemEnabled(scene, sceneItem.ItemId, false);
                 return true;
             }
             catch (Exception)
@@ -213,9 +213,9 @@ namespace OBS_ACTION.Service
         public string GetSceneCurren()
         {
             // When disconnected, returns this message text in place of a scene name.
-            if (_oBSWebsocket.IsConnected == false)
+            if (_obsWebsocket.IsConnected == false)
                 return "Can't Not Get Scene Curren !!!";
-            return _oBSWebsocket.GetCurrentProgramScene();
+            return _obsWebsocket.GetCurrentProgramScene();
         }
         /// <summary>
         /// The scene argument is used as the source and input name throughout. The item is hidden,
@@ -224,14 +224,14 @@ namespace OBS_ACTION.Service
         /// </summary>
         public async Task<bool> OpenSoureCountDonw(string scene, float time)
         {
-            if (_oBSWebsocket.IsConnected == false)
+            if (_obsWebsocket.IsConnected == false)
                 return false;
             if (CloseSoure(scene))
             {
                 // A source that is not an input, or a connection that drops here, gives false.
                 try
                 {
-                    var setting = _oBSWebsocket.GetInputSettings(scene);
+                    var setting = _obsWebsocket.GetInputSettings(scene);
                     setting.Settings["playback_position"] = 0;
                     setting.Settings["looping"] = true;
                     setting.Settings["is_local_file"] = true;
@@ -239,7 +239,7 @@ namespace OBS_ACTION.Service
                     setting.Settings["restart_on_activate"] = true;
                     // Overlay false replaces the whole settings object. Writing back the fetched
                     // settings keeps the other keys.
-                    _oBSWebsocket.SetInputSettings(scene, setting.Settings, false);
+                    _obsWebsocket.SetInputSettings(scene, setting.Settings, false);
                 }
                 catch (Exception)
                 {
@@ -258,12 +258,12 @@ namespace OBS_ACTION.Service
         }
         public List<OBSWebsocketDotNet.Types.SceneItemDetails> GetListSoureCurrenScene()
         {
-            if (_oBSWebsocket.IsConnected == false)
+            if (_obsWebsocket.IsConnected == false)
                 return new List<OBSWebsocketDotNet.Types.SceneItemDetails>();
             string getCurrenScene = GetSceneCurren();
             if (getCurrenScene == null)
                 return new List<OBSWebsocketDotNet.Types.SceneItemDetails>();
-            var listSource = _oBSWebsocket.GetSceneItemList(getCurrenScene);
+            var listSource = _obsWebsocket.GetSceneItemList(getCurrenScene);
             if(listSource != null) 
             {
                 return listSource;

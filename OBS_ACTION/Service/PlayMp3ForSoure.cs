@@ -26,7 +26,7 @@ namespace OBS_ACTION.Service
                 using (audioFileReader = new AudioFileReader(filePath))
                 {
                     waveOutDevice.Init(audioFileReader);
-                    waveOutDevice.Volume = (float)volume; ;
+                    waveOutDevice.Volume = (float)volume;
                     waveOutDevice.Play();
                     if (timeplay > 0)
                         await Task.Delay(timeplay * 1000);

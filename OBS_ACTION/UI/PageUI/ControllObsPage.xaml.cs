@@ -15,7 +15,7 @@ namespace OBS_ACTION.UI.PageUI
         /// The selection handlers do nothing while this flag is true, so the first fill's setting of
         /// SelectedItem switches nothing. It is true only until the constructor finishes.
         /// </summary>
-        private bool isPageLoaded = true;
+        private bool isPageLoading = true;
         public ControllObsPage(ObsService obsService,LogApp logApp)
         {
             _logApp = logApp;
@@ -23,7 +23,7 @@ namespace OBS_ACTION.UI.PageUI
             InitializeComponent();
 
             UpdateSourceListInStackPanel();
-            isPageLoaded = false;
+            isPageLoading = false;
         }
         private void ButtonOpenCamera_Click(object sender, RoutedEventArgs e)
         {
@@ -180,7 +180,7 @@ namespace OBS_ACTION.UI.PageUI
         private void SceneSelector_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
 
-            if (!isPageLoaded)
+            if (!isPageLoading)
             {
                 if (_obsService.IsConnected())
                 {
@@ -197,7 +197,7 @@ namespace OBS_ACTION.UI.PageUI
         }
         private void ProfileSelector_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (!isPageLoaded)
+            if (!isPageLoading)
             {
                 if (_obsService.IsConnected())
                 {

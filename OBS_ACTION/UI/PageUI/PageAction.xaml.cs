@@ -19,7 +19,7 @@ public partial class PageAction : Page
     private ObsService _obsService;
     private ContextLocal _context;
     private readonly SourceManager _sourceManager;
-    private readonly Mp3TaskManager _mdlTaskManager;
+    private readonly Mp3TaskManager _mp3TaskManager;
     private UpdateActionWindow _updateActionWindow;
     private IndexWindow _indexWindow;
     private readonly HotkeyRunActionService _hotKey;
@@ -29,7 +29,7 @@ public partial class PageAction : Page
     {
         _hotKey = hotkey;
 
-        _mdlTaskManager = mp3TaskManager;
+        _mp3TaskManager = mp3TaskManager;
         _serviceProvider = serviceProvider;
         _sourceManager = sourceManager;
         _actionService = configService;
@@ -244,7 +244,7 @@ public partial class PageAction : Page
         // passed to the source manager with the value 1.
         if (item.OnlyMp3)
         {
-            _mdlTaskManager.EnqueueMp3Task(item);
+            _mp3TaskManager.EnqueueMp3Task(item);
         }
         _sourceManager.AddTask(item, 1);
     }

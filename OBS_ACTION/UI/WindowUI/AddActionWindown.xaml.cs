@@ -80,14 +80,14 @@ namespace OBS_ACTION.UI.WindowUI
             var newConfig = CreateNewActionConfig(config, selectedGift, isMp3Checked);
 
             // Kiểm tra trùng lặp 
-            if (newConfig.IdGift != 1 && _contextLocal.ActionConfigs.Values.Any(id => id.IdGift == newConfig.IdGift && id.Combo == newConfig.Combo))
+            if (newConfig.IdGift != 1 && _contextLocal.ActionConfigs.Values.Any(e => e.IdGift == newConfig.IdGift && e.Combo == newConfig.Combo))
             {
                 ShowNotification("Combo Với Quà Tặng Này Đã Được Đăng Kí !!!");
                 return;
             }
             // An empty hotkey is never treated as a duplicate. Any non-empty hotkey must be unique
             // across all actions already loaded in _contextLocal.
-            if (!string.IsNullOrEmpty(newConfig.Hotkey) && _contextLocal.ActionConfigs.Values.Any(@in => @in.Hotkey == newConfig.Hotkey))
+            if (!string.IsNullOrEmpty(newConfig.Hotkey) && _contextLocal.ActionConfigs.Values.Any(e => e.Hotkey == newConfig.Hotkey))
             {
                 ShowNotification("Nút HotKey Đã Được Đăng Kí !!!");
                 return;
@@ -179,7 +179,6 @@ namespace OBS_ACTION.UI.WindowUI
             MutilPlayChecker.IsChecked = false;
             MutilPlayChecker.IsEnabled = false;
             DualPayChecker.IsEnabled = false;
-            MutilPlayChecker.IsEnabled = false;
         }
         private void OnlyMp3CheckBox_Unchecked(object sender, RoutedEventArgs e)
         {

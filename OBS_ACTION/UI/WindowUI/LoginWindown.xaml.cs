@@ -28,7 +28,7 @@ namespace OBS_ACTION.UI.WindowUI
         /// Failed-attempt counter, starting at 1. Each failure before the third increments it, and
         /// the third failure shows the limit message and closes the main window.
         /// </summary>
-        private int Count = 1;
+        private int loginAttempt = 1;
         public LoginWindown(IConfiguration configuration, AuthenticationUser authentication, IServiceProvider serviceProvider)
         {
             _serviceProvider = serviceProvider;
@@ -46,12 +46,12 @@ namespace OBS_ACTION.UI.WindowUI
         {
             var user = txtUser.Text;
             var pass = txtPassword.Password;
-            var checker = chkRememberMe.IsChecked.Value;
+            var rememberMe = chkRememberMe.IsChecked.Value;
             var info = new UserInfo
             {
                 Username = user,
                 Password = pass,
-                RememberMe = checker
+                RememberMe = rememberMe
             };
             // Ẩn nội dung đăng nhập và hiển thị hiệu ứng Loading
             SourceStackPanel.IsEnabled = false;
@@ -60,23 +60,23 @@ namespace OBS_ACTION.UI.WindowUI
 
             // The form stays disabled under the loading overlay until the authentication call
             // returns.
-            bool data = await _authentication.AuthenCheck(user, pass);
+            bool isLoginSuccess = await _authentication.AuthenCheck(user, pass);
 
             // Ẩn hiệu ứng Loading và hiển thị lại nội dung
             LoadingGif.Visibility = Visibility.Collapsed;
             LoadingOverlay.Visibility = Visibility.Collapsed;
             SourceStackPanel.IsEnabled = true;
-            if (data)
+            if (isLoginSuccess)
             {
                 // Credentials are written only on a successful login with Remember Me checked; with
                 // it unchecked, the stored ones are cleared. A failed login never overwrites what
                 // is stored.
-                SaveUserInfo(checker ? info : new UserInfo());
+                SaveUserInfo(rememberMe ? info : new UserInfo());
                 var mainWindow = _serviceProvider.GetRequiredService<IndexWindow>();
                 mainWindow.Show();
                 this.Close();
             }
-            else if (Count == 3)
+            else if (loginAttempt == 3)
             {
                 new PageNofication.NoficationCloseWindow("Vướt Quá Số Lần Login Vui Lòng Kiểm Tra Lại").Show();
                 if (Application.Current.MainWindow != null)
@@ -88,7 +88,7 @@ namespace OBS_ACTION.UI.WindowUI
             }
             else
             {
-                Count += 1;
+                loginAttempt += 1;
             }
         }
         /// <summary>

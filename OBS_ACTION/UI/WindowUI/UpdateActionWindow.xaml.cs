@@ -143,8 +143,8 @@ public partial class UpdateActionWindow : Window
 
     private void ShowNotification(string message)
     {
-        var _notification = new UI.PageNofication.NoficationWindow(message);
-        _notification.Show();
+        var notification = new UI.PageNofication.NoficationWindow(message);
+        notification.Show();
     }
 
 
@@ -171,7 +171,6 @@ public partial class UpdateActionWindow : Window
         MutilPlayChecker.IsEnabled = false;
         PlayTimeMedia.IsEnabled = false;
         DualPayChecker.IsEnabled = false;
-        MutilPlayChecker.IsEnabled = false;
         DelayTimeSoure.IsEnabled = false;
     }
 
@@ -205,8 +204,8 @@ public partial class UpdateActionWindow : Window
     {
         // Runs per typed chunk, so pasted text is not checked; LostFocus normalises the value
         // afterwards.
-        var _regexOnlyNumbers = new Regex("^[0-9]+$");
-        e.Handled = !_regexOnlyNumbers.IsMatch(e.Text);
+        var regexOnlyNumbers = new Regex("^[0-9]+$");
+        e.Handled = !regexOnlyNumbers.IsMatch(e.Text);
     }
 
     private void Window_MouseDown(object sender, MouseButtonEventArgs e)
